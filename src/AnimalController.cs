@@ -306,8 +306,9 @@ public class AnimalController : MonoBehaviour, IPointerDownHandler, IPointerEnte
 	}
 	
 	private void activateSelectedImage(string animal){
-		// Throws if the animal has no entry in selectedImageTable.
-		selectedImageTable[animal].SetActive(true);
+		// An animal with no entry in selectedImageTable (such as the empty name) selects no image.
+		if(selectedImageTable.ContainsKey(animal))
+			selectedImageTable[animal].SetActive(true);
 		setAnimalStep(animal);
 	}
 	
