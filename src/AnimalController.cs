@@ -343,7 +343,7 @@ public class AnimalController : MonoBehaviour, IPointerDownHandler, IPointerEnte
 		if(distance > 2f){
 			NextTarget.y = currentAnimal.position.y;
 			Vector3 relativePos = (NextTarget - currentAnimal.position).normalized;
-			turnAngle = Mathf.Atan2(relativePos.x, relativePos.y)*Mathf.Rad2Deg/360;
+			turnAngle = Mathf.Atan2(relativePos.x, relativePos.z)*Mathf.Rad2Deg/360;
 			
 			setDestination(NextTarget);
 
@@ -668,6 +668,12 @@ public class AnimalController : MonoBehaviour, IPointerDownHandler, IPointerEnte
 			checkEat = true;
 			eatStartTime = Time.time;
 
+			// Food still out from an earlier feed is removed before the new food is made.
+			if(!isFoodDestroyed && food != null){
+				Destroy(food.gameObject);
+				food = null;
+			}
+
 			// Herbivore list. It must stay in step with the meat list used for the feed button in
 			// chageAnimal.
 			if(animalList[step]=="buffalo" || animalList[step]=="dromader" || animalList[step]=="elephant" || animalList[step]=="gazelle" || animalList[step]=="giraffe" || animalList[step]=="gorilla" || animalList[step]=="hippo" || animalList[step]=="rhino" || animalList[step]=="warthog" || animalList[step]=="wildass" || animalList[step]=="zebra" || animalList[step]=="wildebeest"){
@@ -687,8 +693,8 @@ public class AnimalController : MonoBehaviour, IPointerDownHandler, IPointerEnte
 			checkEat = false;
 
 			// The reference is cleared before Destroy so nothing uses the food transform after
-			// removal.
-			if(!isFoodDestroyed){
+			// removal. The elephant and gorilla have no food object: their own timers hide theirs.
+			if(!isFoodDestroyed && food != null){
 				GameObject foodObj = food.gameObject;
 				food = null;
 				Destroy(foodObj.gameObject);
@@ -855,6 +861,10 @@ text.text = "cam set5";
 			// The old animal is unlinked before its sounds are stopped and it is replaced.
 			currentAnimal = null;
 			childToDestroy.GetComponent<AnimalStickToTerrain>().destroy();  // Stop all sounds attached for animal
+			// The old animal's built-in food goes with it, so its food timers stop.
+			autoFoodDestroy = false;
+			bananaHandChange = false;
+			bananaDestroy = false;
 			deactivateAllSelectedImages();
 			activateSelectedImage(animal);
 			

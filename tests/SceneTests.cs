@@ -135,6 +135,11 @@ public class SceneTests {
 		Assert.Null(c.food);
 		Assert.Null(GameObject.Find("meat(Clone)"));
 		Assert.True(Is(c, "walk"));
+		
+		// The elephant's food is part of its model, and a tap ends its eating too.
+		Do(c, "chageAnimal elephant", "setEat true", "tap 400 200");
+		Assert.False(Is(c, "eat"));
+		Assert.True(Is(c, "walk"));
 	}
 	
 	[Fact]
@@ -286,6 +291,10 @@ public class SceneTests {
 		Do(c, "chageAnimal rhino");
 		Assert.Same(rhino, c.currentAnimal);
 		Assert.NotNull(GameObject.Find("rhino(Clone)"));
+		
+		// The elephant's food timer goes with the elephant.
+		Do(c, "chageAnimal elephant", "setEat true", "chageAnimal rhino");
+		Assert.DoesNotContain("Exception", Output(c, "wait 3.2"));
 	}
 	
 	[Fact]
