@@ -8,14 +8,14 @@ public class cam_cs : MonoBehaviour {
     public int camMode = 0;
     private bool isLoaded = false;
     private float angle = 0.0F;
-    private float b = 0.0F;
-    private float x = 0.0F;
+    private float roll = 0.0F;
+    private float heading = 0.0F;
     private float y = 0.0F;
     private float z = 0.0F;
     private float height;
     private float distance;
     public float smoothing = 5.0F;
-    private float e = 180;
+    private float yawOffset = 180;
 
 	void start() {
         isLoaded = true;
@@ -28,18 +28,18 @@ public class cam_cs : MonoBehaviour {
         }
         // The offset grows with the target's x scale: height 2, distance 4 and scale 2 give (0, 4,
         // -8). Both stay 0 until setCameraSettings runs.
-        UnityEngine.Vector3 quaternion = new UnityEngine.Vector3(0.0F, height * target.localScale.x, -distance * target.localScale.x);
+        UnityEngine.Vector3 offset = new UnityEngine.Vector3(0.0F, height * target.localScale.x, -distance * target.localScale.x);
         // Mode 1 leaves the camera where it is.
         if (camMode == 0)
         {
             // Moves 5% of the remaining turn each fixed step, wrapping at 360; from 0 toward a
             // heading of 100 it reaches 5, then 9.75.
-            x = UnityEngine.Mathf.LerpAngle(x, target.eulerAngles.y, 0.05F);
-            UnityEngine.Quaternion quaternion2 = UnityEngine.Quaternion.Euler(target.eulerAngles.z +   angle, x + e, b);
-            UnityEngine.Vector3 vector = (quaternion2 * quaternion) + target.position;
+            heading = UnityEngine.Mathf.LerpAngle(heading, target.eulerAngles.y, 0.05F);
+            UnityEngine.Quaternion rotation = UnityEngine.Quaternion.Euler(target.eulerAngles.z +   angle, heading + yawOffset, roll);
+            UnityEngine.Vector3 position = (rotation * offset) + target.position;
 
-            base.transform.rotation = quaternion2;
-            base.transform.position = vector;
+            base.transform.rotation = rotation;
+            base.transform.position = position;
         }
 }
 
@@ -68,15 +68,15 @@ public class cam_cs : MonoBehaviour {
         {
 
             case "left":
-                // Each call turns the view 2 degrees; e starts at 180, a half turn from the
+                // Each call turns the view 2 degrees; yawOffset starts at 180, a half turn from the
                 // target's heading.
-                e--;
-                e--;
+                yawOffset--;
+                yawOffset--;
         
                 break;
             case "right":
-                e++;
-                e++;
+                yawOffset++;
+                yawOffset++;
     
                 break;
         }
