@@ -3,8 +3,8 @@ using System;
 using UnityEngine.UI;
 
 public class cam_cs : MonoBehaviour {
-    public UnityEngine.UI.Text temp;
-    public UnityEngine.Transform target;
+    public Text temp;
+    public Transform target;
     public int camMode = 0;
     private bool isLoaded = false;
     private float angle = 0.0F;
@@ -28,18 +28,18 @@ public class cam_cs : MonoBehaviour {
         }
         // The offset grows with the target's x scale: height 2, distance 4 and scale 2 give (0, 4,
         // -8). Both stay 0 until setCameraSettings runs.
-        UnityEngine.Vector3 offset = new UnityEngine.Vector3(0.0F, height * target.localScale.x, -distance * target.localScale.x);
+        Vector3 offset = new Vector3(0.0F, height * target.localScale.x, -distance * target.localScale.x);
         // Mode 1 leaves the camera where it is.
         if (camMode == 0)
         {
             // Moves 5% of the remaining turn each fixed step, wrapping at 360; from 0 toward a
             // heading of 100 it reaches 5, then 9.75.
-            heading = UnityEngine.Mathf.LerpAngle(heading, target.eulerAngles.y, 0.05F);
-            UnityEngine.Quaternion rotation = UnityEngine.Quaternion.Euler(target.eulerAngles.z +   angle, heading + yawOffset, roll);
-            UnityEngine.Vector3 position = (rotation * offset) + target.position;
+            heading = Mathf.LerpAngle(heading, target.eulerAngles.y, 0.05F);
+            Quaternion rotation = Quaternion.Euler(target.eulerAngles.z +   angle, heading + yawOffset, roll);
+            Vector3 position = (rotation * offset) + target.position;
 
-            base.transform.rotation = rotation;
-            base.transform.position = position;
+            transform.rotation = rotation;
+            transform.position = position;
         }
 }
 
@@ -57,7 +57,7 @@ public class cam_cs : MonoBehaviour {
 
 
 
-    public void updateTarget(UnityEngine.Transform newTarget)
+    public void updateTarget(Transform newTarget)
     {
         target = newTarget;
     }
@@ -106,7 +106,7 @@ public class cam_cs : MonoBehaviour {
         this.height = height;
     }
 
-    public void switchTarget(UnityEngine.Transform target)
+    public void switchTarget(Transform target)
     {
         this.target = target;
     }
