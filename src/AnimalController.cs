@@ -833,9 +833,9 @@ public class AnimalController : MonoBehaviour, IPointerDownHandler, IPointerEnte
 		
 				// The resource path is built from the animal name, so a name without a matching
 				// prefab makes the cast fail on null.
-				GameObject sphereObj = ((GameObject)Instantiate(Resources.Load("Prefabs/LowPoly/" + animal)));
+				GameObject animalObj = (GameObject)Instantiate(Resources.Load("Prefabs/LowPoly/" + animal));
         		text.text = "cam set2";
-        		currentAnimal = sphereObj.transform;
+        		currentAnimal = animalObj.transform;
         		text.text = "cam set3";
         		
 		
