@@ -409,7 +409,6 @@ public class AnimalController : MonoBehaviour, IPointerDownHandler, IPointerEnte
 
 			Vector3 NextTarget = destination;
 			NextTarget.y = currentAnimal.position.y;
-			Vector3 relativePos = (NextTarget - currentAnimal.position).normalized;
 			
 			float distance = Vector3.Distance(currentAnimal.position, NextTarget);
 			// Comparison is on the horizontal plane only, because NextTarget takes the animal's
@@ -697,7 +696,7 @@ public class AnimalController : MonoBehaviour, IPointerDownHandler, IPointerEnte
 			if(!isFoodDestroyed && food != null){
 				GameObject foodObj = food.gameObject;
 				food = null;
-				Destroy(foodObj.gameObject);
+				Destroy(foodObj);
 				isFoodDestroyed = true;
 			}
 			currentAnimal.GetComponent<AnimalStickToTerrain>().stopSound();
@@ -924,7 +923,6 @@ text.text = "cam set5";
 	
 	
 	public void setDestination(Vector3 destination){
-		Vector3 oldDest = this.destination;
 		this.destination = destination;
 		
 		Vector3 NextTarget = destination;
