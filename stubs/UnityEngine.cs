@@ -82,7 +82,6 @@ namespace UnityEngine {
 				Engine.objects.Add(this);
 		}
 
-		public GameObject gameObject => this;
 		public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
 		public static GameObject Find(string name){
